@@ -1,0 +1,7 @@
+namespace QuaviTro.WebBandit.Models
+{
+    public interface IViewMinerArtifacts : IMiner
+    {
+        void ShowMinerArtifacts();
+    }
+}
