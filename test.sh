@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Builds the solution and runs every test on a clean checkout: installs what is missing with apt-get,
+# starts what the tests need, then runs `dotnet test` on the solution under Mono.
+set -euo pipefail
+cd "$(dirname "$0")"
+
+missing=()
+command -v mono >/dev/null 2>&1 || missing+=(mono-complete)
+if [ ${#missing[@]} -gt 0 ]; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${missing[@]}" >/dev/null
+fi
+
+export MONO_IOMAP=all
+dotnet test WebMiner.sln
