@@ -11,5 +11,7 @@ if [ ${#missing[@]} -gt 0 ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${missing[@]}" >/dev/null
 fi
 
+bash tests/db-setup.sh
+
 export MONO_IOMAP=all
 dotnet test WebMiner.sln

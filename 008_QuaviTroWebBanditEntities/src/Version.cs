@@ -23,6 +23,10 @@ namespace QuaviTro.WebBandit.Entities
         ///     Revision is the fourth number in the version.
         /// </summary>
         public int Revision { get; set; }
+        /// <summary>
+        ///     Created is when the version was released.
+        /// </summary>
+        public System.DateTime Created { get; set; }
 
         /// <summary>
         /// Gets the version from string.

@@ -64,6 +64,31 @@ namespace QuaviTro.WebBandit.Repository
         }
 
         /// <summary>
+        /// Stores an active key under the given API key; activationKey is the stored key, or null
+        /// (and the result false) when the procedure stores nothing.
+        /// </summary>
+        public bool IssueActivationKey(string apiKey, string email, DateTime issueDate, string name, Guid key, string transactionId, string referenceNumber, DateTime upgradeFrom, DateTime upgradeTo, out ActivationKey activationKey)
+        {
+            var parameters = new DynamicParameters();
+            parameters.Add("ApiKey", apiKey, DbType.String);
+            parameters.Add("Email", email, DbType.String);
+            parameters.Add("IssueDate", issueDate, DbType.DateTime2);
+            parameters.Add("Name", name, DbType.String);
+            parameters.Add("Key", key, DbType.Guid);
+            parameters.Add("TransactionId", transactionId, DbType.String);
+            parameters.Add("ReferenceNumber", referenceNumber, DbType.String);
+            parameters.Add("UpgradeFrom", upgradeFrom, DbType.DateTime2);
+            parameters.Add("UpgradeTo", upgradeTo, DbType.DateTime2);
+
+            using (var connection = new SqlConnection(_connectionString))
+            {
+                activationKey = connection.Query<ActivationKey>("usp_IssueActivationKey", parameters, commandType: CommandType.StoredProcedure).SingleOrDefault();
+            }
+
+            return activationKey != null;
+        }
+
+        /// <summary>
         /// Deactivates by payment id rather than key id. The call returns nothing, so a caller
         /// cannot tell here whether any key was affected.
         /// </summary>

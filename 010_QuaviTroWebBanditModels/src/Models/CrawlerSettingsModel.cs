@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using QuaviTro.WebBandit.Annotations;
-using QuaviTro.WebBandit.Common.Interfaces;
 
 namespace QuaviTro.WebBandit.Models.Models
 {

@@ -6,7 +6,6 @@ using QuaviTro.Framework;
 using QuaviTro.Framework.Threading;
 using QuaviTro.Framework.ToolBelt;
 using QuaviTro.WebBandit.Annotations;
-using QuaviTro.WebBandit.Common.Interfaces;
 using QuaviTro.WebBandit.Models.ValueTypes;
 
 namespace QuaviTro.WebBandit.Models.Models
