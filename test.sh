@@ -12,6 +12,7 @@ if [ ${#missing[@]} -gt 0 ]; then
 fi
 
 bash tests/db-setup.sh
+bash stubs/services/start.sh
 
 export MONO_IOMAP=all
 dotnet test WebMiner.sln

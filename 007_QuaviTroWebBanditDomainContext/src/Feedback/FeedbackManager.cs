@@ -4,6 +4,7 @@ using System.Net;
 using System.Text;
 using QuaviTro.WebBandit.Common;
 using QuaviTro.WebBandit.Domain.Context.Audit;
+using QuaviTro.WebBandit.Domain.Context.Connection;
 using QuaviTro.WebBandit.Domain.Context.Logging;
 using QuaviTro.WebBandit.Domain.Context.Version;
 using QuaviTro.WebBandit.Models.Models;
@@ -23,7 +24,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Feedback
             var message = new TicketMessage();
             try
             {
-                const string webTicketUrl = "https://service.example/api/ticket/create";
+                var webTicketUrl = ServiceAddressManager.GetServiceUrl() + "/api/ticket/create";
 
                 var data = new StringBuilder();
                 // Every value is URL-encoded before joining with '&'. A null Type encodes to an

@@ -4,6 +4,7 @@ using System.Net;
 using System.Reflection;
 using QuaviTro.WebBandit.Common;
 using QuaviTro.WebBandit.Domain.Context.Audit;
+using QuaviTro.WebBandit.Domain.Context.Connection;
 using QuaviTro.WebBandit.Domain.Context.Logging;
 using QuaviTro.WebBandit.Entities;
 using Newtonsoft.Json;
@@ -56,7 +57,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Updates {
             VersionLib serverVersion;
             try {
                 HttpWebResponse response;
-                var request = (HttpWebRequest)WebRequest.Create( "https://updates.example/api/version-info" );
+                var request = (HttpWebRequest)WebRequest.Create( ServiceAddressManager.GetUpdatesUrl() + "/api/version-info" );
                 request.ContentType = "text/json";
                 request.Method = "GET";
                 request.AllowAutoRedirect = true;

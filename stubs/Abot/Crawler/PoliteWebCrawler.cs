@@ -7,6 +7,7 @@ using Abot.Core;
 using Abot.Poco;
 using Abot.Util;
 using HtmlAgilityPack;
+using log4net;
 
 namespace Abot.Crawler
 {
@@ -16,6 +17,7 @@ namespace Abot.Crawler
     /// </summary>
     public class PoliteWebCrawler : IWebCrawler
     {
+        private static readonly ILog Logger = LogManager.GetLogger("AbotLogger");
         private readonly CrawlConfiguration _config;
         private readonly PageRequester _pageRequester;
         private Func<PageToCrawl, CrawlContext, CrawlDecision> _shouldCrawlPage;
@@ -55,6 +57,7 @@ namespace Abot.Crawler
             var context = new CrawlContext { CrawlStartDate = DateTime.Now, MemoryUsageBeforeCrawlInMb = MemoryInfo.CurrentUsageInMb() };
             var result = new CrawlResult { RootUri = uri, CrawlContext = context };
             Stopwatch timer = Stopwatch.StartNew();
+            Logger.InfoFormat("About to crawl site [{0}]", uri);
             try
             {
                 CrawlSite(uri, context, timer);
@@ -62,9 +65,11 @@ namespace Abot.Crawler
             catch (Exception ex)
             {
                 result.ErrorException = ex;
+                Logger.Error(string.Format("An error occurred while crawling site [{0}]", uri), ex);
             }
             result.Elapsed = timer.Elapsed;
             context.MemoryUsageAfterCrawlInMb = MemoryInfo.CurrentUsageInMb();
+            Logger.InfoFormat("Crawl complete for site [{0}]: [{1}] pages in [{2}]", uri, context.CrawledCount, result.Elapsed);
             return result;
         }
 
@@ -101,6 +106,7 @@ namespace Abot.Crawler
                 CrawlDecision decision = _shouldCrawlPage != null ? _shouldCrawlPage(page, context) : null;
                 if (decision != null && !decision.Allow)
                 {
+                    Logger.DebugFormat("Page [{0}] not crawled: [{1}]", page.Uri, decision.Reason);
                     PageCrawlDisallowed?.Invoke(this, new PageCrawlDisallowedArgs(context, page, decision.Reason));
                     continue;
                 }
@@ -132,6 +138,7 @@ namespace Abot.Crawler
                 {
                     siteHosts.Add(crawledPage.ResponseUri.Host);
                 }
+                Logger.InfoFormat("Page crawl complete, Url:[{0}] Parent:[{1}]", page.Uri, page.ParentUri);
                 PageCrawlCompleted?.Invoke(this, new PageCrawlCompletedArgs(context, crawledPage));
 
                 foreach (PageToCrawl link in GetLinks(crawledPage, siteHosts))
