@@ -761,7 +761,7 @@ namespace QuaviTro.Mail
         /// </summary>
         public SmtpClient GetSmtpServer()
         {
-            SmtpClient client = new SmtpClient
+            SmtpClient client = string.IsNullOrEmpty(_configuration.SmtpServer) ? new SmtpClient() : new SmtpClient
             {
                 Host =
                 #region SmtpServer
