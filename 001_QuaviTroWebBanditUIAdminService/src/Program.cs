@@ -5,6 +5,7 @@ using QuaviTro.WebBandit.Common.Arguments;
 using QuaviTro.WebBandit.Domain.Context.Audit;
 using QuaviTro.WebBandit.Domain.Context.Cryptographer;
 using QuaviTro.WebBandit.Domain.Context.License.Validation;
+using QuaviTro.WebBandit.Models.Models;
 
 namespace QuaviTro.WebBandit.UI.AdminService
 {
