@@ -13,6 +13,10 @@ fi
 
 bash tests/db-setup.sh
 bash stubs/services/start.sh
+# A second instance serves the program's own version (1.0.0.0), for the "no update" case.
+WEBMINER_VERSION_INFO="$PWD/tests/data/version-info-current.json" bash stubs/services/start.sh 5081
 
 export MONO_IOMAP=all
+# Mono keeps the registry in files: each run starts with an empty one, so no trial was used before.
+export MONO_REGISTRY_PATH="$(mktemp -d)"
 dotnet test WebMiner.sln

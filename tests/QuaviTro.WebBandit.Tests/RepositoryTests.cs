@@ -11,6 +11,7 @@ namespace QuaviTro.WebBandit.Tests
     /// <summary>
     /// The repository against PostgreSQL, loaded by tests/db-setup.sh; every test adds rows of its own.
     /// </summary>
+    [Collection("Database")]
     public class RepositoryTests
     {
         private static readonly string ConnectionString = ConfigurationManager.ConnectionStrings["WebMiner"].ConnectionString;
