@@ -25,9 +25,9 @@ namespace QuaviTro.WebBandit.Miners.Controls.MetaTags.Views
 
         public override IEnumerable<IArtifact> Dig(HtmlDocument document, string url)
         {
-            // Stays null when the page has neither meta tags nor a title, so Dig then returns
-            // null, not an empty list.
-            List<MetaTagsArtifact> artifacts = null;
+            // Stays empty when the page has neither meta tags nor a title: MinerManager takes the
+            // result with ToArray, which a null would make throw for every such page.
+            List<MetaTagsArtifact> artifacts = new List<MetaTagsArtifact>();
             List<MetaTagsArtifact> foundArtifacts = null;
             var viewModel = Locator<MetaTagsViewModel>.Value;
             var nodes = document.DocumentNode.SelectNodes("//meta");
