@@ -2,10 +2,10 @@ namespace QuaviTro.WebBandit.Models.ValueTypes
 {
     public enum MiningState
     {
-        Stopped,
+        Ready,
         Paused,
         Running,
-        Completed,
+        Complete,
         Canceled
     }
 

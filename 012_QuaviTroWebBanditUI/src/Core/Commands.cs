@@ -823,7 +823,7 @@ namespace QuaviTro.WebBandit.UI.Core
 
                 if (lastMiningRunTime != null)
                 {
-                    if(lastMiningRunTime.EndTime != null)
+                    if(lastMiningRunTime.EndTime == null)
                     {
                         lastMiningRunTime.EndTime = DateTime.Now;
                     }
@@ -1101,7 +1101,7 @@ namespace QuaviTro.WebBandit.UI.Core
         public static void SaveCanExecuteCommandAction(object sender, CanExecuteRoutedEventArgs canExecuteRoutedEventArgs)
         {
             var mainModel = Locator<MainViewModel>.Value;
-            if (mainModel.Activity.IsRunning != MiningState.Running || mainModel.Activity.IsRunning != MiningState.Paused)
+            if (mainModel.Activity.IsRunning != MiningState.Running && mainModel.Activity.IsRunning != MiningState.Paused)
             {
                 canExecuteRoutedEventArgs.CanExecute = true;
             }

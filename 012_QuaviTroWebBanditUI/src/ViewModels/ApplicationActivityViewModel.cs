@@ -68,7 +68,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
 
         public void Clear()
         {
-            IsRunning = MiningState.Idle;
+            IsRunning = MiningState.Ready;
             // DateTime.MinValue stands for "no activity yet".
             ActivityDate = DateTime.MinValue;
             // A new collection instance needs its own synchronization registration, so it is

@@ -22,7 +22,6 @@ using QuaviTro.WebBandit.Domain.Context.Logging;
 using QuaviTro.WebBandit.Domain.Context.Miner;
 using QuaviTro.WebBandit.Models;
 using QuaviTro.WebBandit.Models.Models;
-using QuaviTro.WebBandit.Models.Models.Schedule;
 using QuaviTro.WebBandit.Models.ValueTypes;
 using QuaviTro.WebBandit.UI.Resources;
 using QuaviTro.WebBandit.UI.Views.Windows;

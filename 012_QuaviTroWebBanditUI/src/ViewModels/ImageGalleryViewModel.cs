@@ -25,7 +25,6 @@ using QuaviTro.WebBandit.Models;
 using QuaviTro.WebBandit.Models.Models;
 using QuaviTro.WebBandit.Models.ValueTypes;
 using QuaviTro.WebBandit.UI.Resources;
-using QuaviTro.WebBandit.UI.Views.Pages;
 using QuaviTro.WebBandit.UI.Views.Windows;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
@@ -90,7 +89,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
             var activity = Locator<ApplicationActivityViewModel>.Value;
             // Gallery creation is only allowed while no mining is running, a folder is set and a
             // theme is selected.
-            return activity.IsRunning != MiningState.Activity && !string.IsNullOrWhiteSpace(FolderPath) &&
+            return activity.IsRunning != MiningState.Running && !string.IsNullOrWhiteSpace(FolderPath) &&
                    Themes.Any(theme => theme.IsSelected);
         }
 

@@ -2,7 +2,6 @@ using QuaviTro.WebBandit.Annotations;
 using QuaviTro.WebBandit.Common;
 using QuaviTro.WebBandit.Core;
 using QuaviTro.WebBandit.Domain.Context.License.Validation;
-using QuaviTro.WebBandit.Models.Core;
 using QuaviTro.WebBandit.Models.Models;
 using System.ComponentModel;
 using System.Linq;

@@ -8,7 +8,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
     using QuaviTro.WebBandit.Common;
     using QuaviTro.WebBandit.Core;
     using QuaviTro.WebBandit.Domain.Context.License.Validation;
-    using QuaviTro.WebBandit.Entities;
+    using QuaviTro.WebBandit.Models.Models;
     using QuaviTro.WebBandit.UI.Core;
 
     /// <summary>
