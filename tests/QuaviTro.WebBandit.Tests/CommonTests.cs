@@ -3,13 +3,14 @@ using System.Security.Cryptography;
 using QuaviTro.WebBandit.Common;
 using QuaviTro.WebBandit.Common.Arguments;
 using QuaviTro.WebBandit.Common.Cryptography;
+using QuaviTro.WebBandit.Domain.Context.Cryptographer;
 using Xunit;
 
 namespace QuaviTro.WebBandit.Tests
 {
     public class CommonTests
     {
-        private const string Key = "YOUR_CYPHER_KEY";
+        private static readonly string Key = SecurityKey.GetCypherKey();
 
         [Fact]
         public void ArgumentBuilder_DecodesWhatItEncoded_AndOnlyWithTheSameKey()
