@@ -16,8 +16,7 @@ namespace QuaviTro.WebBandit.Core
             {
                 Ram = Ram.Get(),
                 ProcessorCount = Environment.ProcessorCount,
-                OperatingSystem = Environment.OSVersion.VersionString,
-                Is64BitOperatingSystem = Environment.Is64BitOperatingSystem
+                OperatingSystem = Environment.OSVersion.VersionString
             };
         }
 
@@ -26,7 +25,5 @@ namespace QuaviTro.WebBandit.Core
         public int ProcessorCount { get; set; }
 
         public string OperatingSystem { get; set; }
-
-        public bool Is64BitOperatingSystem { get; set; }
     }
 }
