@@ -112,11 +112,11 @@ RETURNS SETOF ActivationKey LANGUAGE sql AS $$
 $$;
 
 CREATE OR REPLACE FUNCTION usp_DeactivateActivationKey("TransactionId" text) RETURNS void LANGUAGE sql AS $$
-    UPDATE ActivationKey SET Active = false WHERE TransactionId = "TransactionId"
+    UPDATE ActivationKey SET Active = false WHERE lower(TransactionId) = lower("TransactionId")
 $$;
 
 CREATE OR REPLACE FUNCTION usp_GetActivationByTransaction("TransactionId" text) RETURNS SETOF ActivationKey LANGUAGE sql AS $$
-    SELECT * FROM ActivationKey WHERE TransactionId = "TransactionId"
+    SELECT * FROM ActivationKey WHERE lower(TransactionId) = lower("TransactionId")
 $$;
 
 CREATE OR REPLACE FUNCTION usp_CreateTransaction("Amount" numeric, "CurrencyCode" text, "Business" text, "Status" text,
@@ -145,7 +145,7 @@ RETURNS void LANGUAGE sql AS $$
 $$;
 
 CREATE OR REPLACE FUNCTION usp_GetTransaction("TransactionId" text) RETURNS SETOF Transaction LANGUAGE sql AS $$
-    SELECT * FROM Transaction WHERE TransactionId = "TransactionId"
+    SELECT * FROM Transaction WHERE lower(TransactionId) = lower("TransactionId")
 $$;
 
 CREATE OR REPLACE FUNCTION usp_RegisterEnquiry("Name" text, "Email" text, "Active" boolean) RETURNS SETOF Enquiry LANGUAGE sql AS $$

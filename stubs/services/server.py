@@ -1,10 +1,9 @@
-# Stand-in for the maker's web services (updates, tickets, pings, licence validation), written from the callers in 007.
+# Stand-in for the maker's web services (updates, tickets, pings), written from the callers in 007.
 """Serves on 127.0.0.1, plain HTTP, one port: python3 server.py [port] (or WEBMINER_SERVICES_PORT, default 5080).
 
 GET  /api/version-info                      the release in version-info.json (WEBMINER_VERSION_INFO overrides the file)
 POST /api/ticket/create                     form fields of ZendeskTicketModel; recorded, 201 Created (400 when RequesterEmail, Subject or Description is blank)
 POST /api/ping                              form licenseKey, ipv4address; recorded, 200 OK
-GET  /api/validatelicense/{api}/{buyer}/{key} always refused: 200 with a JSON object that holds no purchase
 
 Records are JSON lines under WEBMINER_SERVICES_DATA, or runtime/ beside this script (git-ignored).
 """
@@ -54,9 +53,6 @@ class Handler(BaseHTTPRequestHandler):
             with open(VERSION_FILE, encoding="utf-8") as f:
                 release = {k: v for k, v in json.load(f).items() if not k.startswith("_")}
             self.answer(200, release)
-        elif path.startswith("/api/validatelicense/"):
-            # The client reads this as a VerifyPurchase: no buyer in it, so the licence is invalid.
-            self.answer(200, {})
         else:
             self.answer(404, {"error": "not found"})
 

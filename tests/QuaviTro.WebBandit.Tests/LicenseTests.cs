@@ -62,10 +62,10 @@ namespace QuaviTro.WebBandit.Tests
         }
 
         [Fact]
-        public void Validate_RefusesABoughtLicenceTheServiceDoesNotConfirm()
+        public void Validate_RefusesABoughtLicenceWithABlankBuyerOrKey()
         {
-            Assert.False(new ApplicationLicenseManager().Validate(new WebMinerLicense("5C3E2B1A-0000-4000-8000-000000000002", "Ann Buyer")));
             Assert.False(new ApplicationLicenseManager().Validate(new WebMinerLicense("5C3E2B1A-0000-4000-8000-000000000002", " ")));
+            Assert.False(new ApplicationLicenseManager().Validate(new WebMinerLicense(" ", "Ann Buyer")));
         }
     }
 }

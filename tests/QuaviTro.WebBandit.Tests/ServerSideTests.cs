@@ -45,7 +45,7 @@ namespace QuaviTro.WebBandit.Tests
             var distributor = new LicenseDistributor(_keys, _versions);
             var apiKey = NewApiKey();
             var key = Guid.NewGuid();
-            var transactionId = key.ToString("N").Substring(0, 20);
+            var transactionId = "tx-" + key.ToString("N").Substring(0, 17);
 
             Assert.False(distributor.IssueLicense("Ann", "ann@example.com", NewApiKey(false), DateTime.Today, Guid.NewGuid(), "T0", null, DateTime.Today, DateTime.Today, out _));
             Assert.True(distributor.IssueLicense("Ann", "ann@example.com", apiKey, DateTime.Today, key, transactionId, "R1", DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), out var issued));
@@ -55,6 +55,7 @@ namespace QuaviTro.WebBandit.Tests
             Assert.Equal("Ann", purchase.Buyer);
             Assert.False(distributor.ValidateLicense(Guid.NewGuid().ToString(), "Ann", key, out _));
             Assert.True(distributor.TransactionAlreadyProcessed(transactionId));
+            Assert.True(distributor.TransactionAlreadyProcessed(transactionId.ToUpperInvariant()));
             Assert.False(distributor.TransactionAlreadyProcessed("unknown"));
 
             distributor.DeactivateLicense(transactionId);

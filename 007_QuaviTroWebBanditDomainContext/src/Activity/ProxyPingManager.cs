@@ -50,12 +50,13 @@ namespace QuaviTro.WebBandit.Domain.Context.Activity
                 stream.Flush();
                 stream.Close();
 
-                var response = (HttpWebResponse) request.GetResponse();
-
-                // Other 2xx codes such as 201 still count as failure here.
-                if (response.StatusCode == HttpStatusCode.OK)
+                using (var response = (HttpWebResponse) request.GetResponse())
                 {
-                    message.IsSuccess = true;
+                    // Other 2xx codes such as 201 still count as failure here.
+                    if (response.StatusCode == HttpStatusCode.OK)
+                    {
+                        message.IsSuccess = true;
+                    }
                 }
             }
             catch (Exception ex)

@@ -55,11 +55,12 @@ namespace QuaviTro.WebBandit.Domain.Context.Feedback
                 stream.Flush();
                 stream.Close();
 
-                var response = (HttpWebResponse) request.GetResponse();
-
-                if (response.StatusCode == HttpStatusCode.Created)
+                using (var response = (HttpWebResponse) request.GetResponse())
                 {
-                    message.IsSuccess = true;
+                    if (response.StatusCode == HttpStatusCode.Created)
+                    {
+                        message.IsSuccess = true;
+                    }
                 }
             }
             catch (Exception ex)

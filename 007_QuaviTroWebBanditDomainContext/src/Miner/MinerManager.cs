@@ -408,6 +408,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Miner
             lock (SynchronizationLock.GetLock(Naming.GetMethodKey()))
             {
                 Locator<CrawlerModel>.Value.DisallowedPages.Add(new DisallowedReason(pageCrawlDisallowedArgs.DisallowedReason, pageCrawlDisallowedArgs.PageToCrawl.ToString()));
+                Locator<InfobarModel>.Value.UrlsDisallowed++;
             }
 
             Locator<EventLogManager>.Value.Add(new EventEntry(EventType.Information, string.Format("Mining page {0} was disallowed for reason {1}", pageCrawlDisallowedArgs.PageToCrawl, pageCrawlDisallowedArgs.DisallowedReason)));

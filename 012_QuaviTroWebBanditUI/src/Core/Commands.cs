@@ -859,7 +859,14 @@ namespace QuaviTro.WebBandit.UI.Core
         /// <param name="e"></param>
         public static void StopCommandAction(object sender, ExecutedRoutedEventArgs e)
         {
-            if (_cancellationTokenSource != null)
+            var mainModel = Locator<MainViewModel>.Value;
+            if (mainModel.Activity.IsRunning == MiningState.Paused)
+            {
+                // While paused no run continuation waits to read a request, so Stop ends the run here.
+                mainModel.Activity.IsRunning = MiningState.Ready;
+                CommandManager.InvalidateRequerySuggested();
+            }
+            else if (_cancellationTokenSource != null)
             {
                 _cancellationTokenSource.Cancel();
                 // Stop ends the run as Ready rather than Canceled, so the next Run starts fresh.

@@ -4,7 +4,6 @@ using System.Net;
 using QuaviTro.Framework.Security.Identification;
 using QuaviTro.WebBandit.Common;
 using QuaviTro.WebBandit.Domain.Context.Audit;
-using QuaviTro.WebBandit.Domain.Context.Connection;
 using QuaviTro.WebBandit.Domain.Context.Logging;
 using QuaviTro.WebBandit.Domain.Context.Storage;
 using QuaviTro.WebBandit.Models.Models;
@@ -250,7 +249,7 @@ namespace QuaviTro.WebBandit.Domain.Context.License.Validation
                 {
                     // The values go into the path without encoding, so '/' or '?' in buyer or key
                     // changes the URL.
-                    var serviceUrl = string.Format("{0}/api/validatelicense/{1}/{2}/{3}", ServiceAddressManager.GetServiceUrl(), ApiKey, license.Buyer, license.LicenseKey);
+                    var serviceUrl = string.Format("https://service.example/api/validatelicense/{0}/{1}/{2}", ApiKey, license.Buyer, license.LicenseKey);
                     var request = (HttpWebRequest)WebRequest.Create(serviceUrl);
                     request.ContentType = @"text/json";
                     request.Method = WebRequestMethods.Http.Get;

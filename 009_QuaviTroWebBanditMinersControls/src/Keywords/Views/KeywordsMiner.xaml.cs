@@ -39,13 +39,13 @@ namespace QuaviTro.WebBandit.Miners.Controls.Keywords.Views
                     .Replace('\t', ' ')
                     .Split(new[] {' '}, StringSplitOptions.RemoveEmptyEntries);
 
-            // Words shorter than 3 characters are dropped before punctuation is trimmed, and each
-            // artifact keeps its group's occurrence count.
+            // Punctuation is trimmed first, then words shorter than 3 characters are dropped, and
+            // each artifact keeps its group's occurrence count.
             var foundKeywords =
-                words.Select(word => word.Trim())
+                words.Select(word => word.Trim().Trim(_punctuations))
                     .Where(w => w.Length >= 3)
                     .GroupBy(w => w)
-                    .Select(g => new KeywordsArtifact(url, g.Key.Trim(_punctuations), g.Count())).ToArray();
+                    .Select(g => new KeywordsArtifact(url, g.Key, g.Count())).ToArray();
 
             KeywordsArtifact[] artifacts;
             lock (SynchronizationLock.GetLock(Naming.GetMethodKey()))
@@ -68,7 +68,7 @@ namespace QuaviTro.WebBandit.Miners.Controls.Keywords.Views
         }
 
         /// <summary>
-        /// Stripped from both ends of each grouped keyword, never from the middle.
+        /// Stripped from both ends of each word before grouping, never from the middle.
         /// </summary>
         private readonly char[] _punctuations = {'(', ')', ':', ';', ',', '.', '?', '\'', '-', '!', '[', ']', '{', '}', '/'};
     }
