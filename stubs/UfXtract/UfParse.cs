@@ -41,7 +41,10 @@ namespace UfXtract
             }
         }
 
-        /// <summary>A class-rooted element: every class and rel name under it becomes a property.</summary>
+        /// <summary>
+        /// A class-rooted element: every class and rel name under it becomes a property. A root with
+        /// none under it (a lone tel, for example) is itself the property.
+        /// </summary>
         private static UfDataNode ClassNode(HtmlNode element, UfFormatDescriber describer)
         {
             var node = new UfDataNode(describer.Name, string.Empty);
@@ -57,6 +60,11 @@ namespace UfXtract
                 {
                     node.Nodes.Add(new UfDataNode(rel, Attribute(child, "href")));
                 }
+            }
+
+            if (node.Nodes.Count == 0)
+            {
+                node.Nodes.Add(new UfDataNode(describer.ClassNames[0], Value(element, describer.ClassNames[0])));
             }
 
             return node;

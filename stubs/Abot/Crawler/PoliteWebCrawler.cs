@@ -12,8 +12,9 @@ using log4net;
 namespace Abot.Crawler
 {
     /// <summary>
-    /// Sequential breadth-first crawler that waits MinCrawlDelayPerDomainMilliSeconds between
-    /// two requests to the same host. Events and callbacks run on the thread that calls Crawl.
+    /// Sequential breadth-first crawler that waits MinCrawlDelayPerDomainMilliSeconds, or a longer
+    /// robots.txt Crawl-delay, between two requests to the same host. Events and callbacks run on
+    /// the thread that calls Crawl.
     /// </summary>
     public class PoliteWebCrawler : IWebCrawler
     {
@@ -80,6 +81,7 @@ namespace Abot.Crawler
             var siteHosts = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { rootUri.Host };
             var lastRequestByHost = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
             var pagesByHost = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase);
+            var robotsByDomain = new Dictionary<string, RobotsDotText>(StringComparer.OrdinalIgnoreCase);
             queue.Enqueue(new PageToCrawl { Uri = rootUri });
 
             while (queue.Count > 0 && !context.IsCrawlStopRequested)
@@ -103,6 +105,14 @@ namespace Abot.Crawler
                     continue;
                 }
 
+                RobotsDotText robots = GetRobotsDotText(page.Uri, robotsByDomain);
+                if (robots.IsDisallowed(page.Uri))
+                {
+                    Logger.DebugFormat("Page [{0}] not crawled: disallowed by robots.txt", page.Uri);
+                    PageCrawlDisallowed?.Invoke(this, new PageCrawlDisallowedArgs(context, page, "Page is disallowed by robots.txt"));
+                    continue;
+                }
+
                 CrawlDecision decision = _shouldCrawlPage != null ? _shouldCrawlPage(page, context) : null;
                 if (decision != null && !decision.Allow)
                 {
@@ -112,7 +122,7 @@ namespace Abot.Crawler
                 }
 
                 PageCrawlStarting?.Invoke(this, new PageCrawlStartingArgs(context, page));
-                WaitForHost(host, lastRequestByHost);
+                WaitForHost(host, lastRequestByHost, robots);
 
                 bool contentRefused = false;
                 CrawledPage crawledPage = _pageRequester.MakeRequest(page, p =>
@@ -152,14 +162,35 @@ namespace Abot.Crawler
         }
 
         /// <summary>
-        /// Sleeps until MinCrawlDelayPerDomainMilliSeconds have passed since the last request to host.
+        /// The domain's robots.txt, read once per crawl; it bars nothing when robots.txt is not
+        /// respected, missing or unreadable.
         /// </summary>
-        private void WaitForHost(string host, Dictionary<string, DateTime> lastRequestByHost)
+        private RobotsDotText GetRobotsDotText(Uri uri, Dictionary<string, RobotsDotText> robotsByDomain)
+        {
+            string domain = uri.GetLeftPart(UriPartial.Authority);
+            RobotsDotText robots;
+            if (!robotsByDomain.TryGetValue(domain, out robots))
+            {
+                string text = _config.IsRespectRobotsDotTextEnabled ? _pageRequester.GetText(new Uri(domain + "/robots.txt")) : null;
+                robots = new RobotsDotText(text, _config.RobotsDotTextUserAgentString);
+                robotsByDomain[domain] = robots;
+            }
+            return robots;
+        }
+
+        /// <summary>
+        /// Sleeps until MinCrawlDelayPerDomainMilliSeconds, or the robots.txt Crawl-delay up to
+        /// MaxRobotsDotTextCrawlDelayInSeconds when that is longer, have passed since the last
+        /// request to host.
+        /// </summary>
+        private void WaitForHost(string host, Dictionary<string, DateTime> lastRequestByHost, RobotsDotText robots)
         {
             DateTime last;
-            if (_config.MinCrawlDelayPerDomainMilliSeconds > 0 && lastRequestByHost.TryGetValue(host, out last))
+            double robotsDelay = (_config.MaxRobotsDotTextCrawlDelayInSeconds > 0 ? Math.Min(robots.CrawlDelayInSeconds, _config.MaxRobotsDotTextCrawlDelayInSeconds) : robots.CrawlDelayInSeconds) * 1000;
+            double delay = Math.Max(_config.MinCrawlDelayPerDomainMilliSeconds, robotsDelay);
+            if (delay > 0 && lastRequestByHost.TryGetValue(host, out last))
             {
-                TimeSpan wait = last.AddMilliseconds(_config.MinCrawlDelayPerDomainMilliSeconds) - DateTime.Now;
+                TimeSpan wait = last.AddMilliseconds(delay) - DateTime.Now;
                 if (wait > TimeSpan.Zero)
                 {
                     Thread.Sleep(wait);

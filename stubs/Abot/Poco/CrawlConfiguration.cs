@@ -3,8 +3,8 @@ namespace Abot.Poco
 {
     /// <summary>
     /// Settings of one crawl. A limit of zero or less means no limit. The crawl is sequential, so
-    /// MaxConcurrentThreads and HttpServicePointConnectionLimit are kept but not used; robots.txt,
-    /// the memory limits and IsForcedLinkParsingEnabled are kept but not used either.
+    /// MaxConcurrentThreads and HttpServicePointConnectionLimit are kept but not used; the memory
+    /// limits and IsForcedLinkParsingEnabled are kept but not used either.
     /// </summary>
     public class CrawlConfiguration
     {
@@ -32,6 +32,7 @@ namespace Abot.Poco
         public int MaxMemoryUsageInMb { get; set; }
         public int MaxMemoryUsageCacheTimeInSeconds { get; set; }
         public int MinAvailableMemoryRequiredInMb { get; set; }
+        /// <summary>Largest robots.txt Crawl-delay that raises the delay between two requests to the same host.</summary>
         public int MaxRobotsDotTextCrawlDelayInSeconds { get; set; }
 
         #endregion Limits
@@ -56,6 +57,7 @@ namespace Abot.Poco
         /// <summary>Whether a page whose robots meta tag says nofollow has its links skipped.</summary>
         public bool IsRespectMetaRobotsNoFollowEnabled { get; set; }
 
+        /// <summary>Whether pages that each domain's robots.txt disallows, for "*" or RobotsDotTextUserAgentString, are refused.</summary>
         public bool IsRespectRobotsDotTextEnabled { get; set; }
         public string RobotsDotTextUserAgentString { get; set; }
         public bool IsForcedLinkParsingEnabled { get; set; }

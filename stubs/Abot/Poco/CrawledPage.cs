@@ -6,7 +6,7 @@ namespace Abot.Poco
 {
     /// <summary>
     /// A requested page. Content and HtmlDocument are never null; Content.Bytes is null and the
-    /// document empty when the request failed or the content was not downloaded.
+    /// document is loaded from an empty string when the request failed or the content was not downloaded.
     /// </summary>
     public class CrawledPage : PageToCrawl
     {
