@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using QuaviTro.WebBandit.Domain.Context.Activity;
 using QuaviTro.WebBandit.Domain.Context.Audit;
 using QuaviTro.WebBandit.Domain.Context.Connection;
@@ -58,10 +59,13 @@ namespace QuaviTro.WebBandit.Tests
         }
 
         [Fact]
-        public void FeedbackTicketAndPing_AreAcceptedByTheService()
+        public void FeedbackTicketAndPing_AreAcceptedByTheService_AndFreeTheirConnections()
         {
             Assert.True(new FeedbackManager().SubmitTicket(new ZendeskTicketModel { Name = "Ann", RequesterEmail = "ann@example.com", Subject = "Crawler", Description = "It stops.", Type = "Problem" }));
             Assert.True(new ProxyPingManager().RegisterPingProxy(Guid.NewGuid().ToString(), "127.0.0.1", ServiceAddressManager.GetServiceUrl() + "/api/ping"));
+            // Two connections per host at most: a third request waits for one of them to be freed.
+            var third = Task.Run(() => new ProxyPingManager().RegisterPingProxy(Guid.NewGuid().ToString(), "127.0.0.1", ServiceAddressManager.GetServiceUrl() + "/api/ping"));
+            Assert.True(third.Wait(TimeSpan.FromSeconds(10)) && third.Result);
         }
 
         [Fact]
