@@ -118,10 +118,16 @@ namespace QuaviTro.WebBandit.Tests
                 var marks = Enumerable.Range(1, 5).Select(i => string.Format("line {0} {1}", i, Guid.NewGuid())).ToArray();
                 foreach (var mark in marks) registrar.SystemLog(mark);
 
+                // Only the size is polled: under Mono, opening the file while the registrar appends makes that append fail.
+                // Each line holds the time (its length give or take 2), ": ", the mark and a newline.
                 var log = Path.Combine(folder, "webminer.log");
-                for (var wait = 0; wait < 50 && !(File.Exists(log) && File.ReadAllText(log).Contains(marks[4])); wait++) Thread.Sleep(100);
+                var least = marks.Sum(mark => DateTime.Now.ToString().Length - 2 + ": ".Length + mark.Length + Environment.NewLine.Length);
+                for (var wait = 0; wait < 50 && !(File.Exists(log) && new FileInfo(log).Length >= least); wait++) Thread.Sleep(100);
 
-                var lines = File.ReadAllLines(log).Where(line => marks.Any(line.EndsWith)).ToArray();
+                // The last append may not have closed the file yet: the read shares write access with it.
+                string text;
+                using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) text = reader.ReadToEnd();
+                var lines = text.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Where(line => marks.Any(line.EndsWith)).ToArray();
                 Assert.Equal(marks, lines.Select(line => marks.Single(line.EndsWith)));
             }
             finally
