@@ -389,9 +389,8 @@ namespace QuaviTro.Mail
         #region Attachments
 
         /// <summary>
-        /// Attachments are passed by reference to every built message. Send disposes the message
-        /// and with it the attachments, so a second send from the same builder reuses disposed
-        /// attachments.
+        /// Attachments are passed by reference to every built message. Send takes them off the
+        /// message before disposing it, so a second send from the same builder can use them.
         /// </summary>
         public FluentMail WithAttachment(Attachment attachment)
         {
@@ -621,17 +620,18 @@ namespace QuaviTro.Mail
 
         /// <summary>
         /// Validation runs before the client or message is built, so nothing is created for an
-        /// invalid configuration. The message and its attachments are disposed after the
-        /// synchronous send.
+        /// invalid configuration. The client and the message are disposed after the synchronous
+        /// send; the attachments and views stay with this builder, so it can send them again.
         /// </summary>
         public void Send()
         {
             ValidateConfiguration();
-            SmtpClient client = GetSmtpServer();
-
+            using (SmtpClient client = GetSmtpServer())
             using (MailMessage message = GetMailMessage())
             {
                 client.Send(message);
+                message.Attachments.Clear();
+                message.AlternateViews.Clear();
             }
         }
 
@@ -756,8 +756,8 @@ namespace QuaviTro.Mail
 
         /// <summary>
         /// Creates a new SmtpClient on every call. Values that were never set are left at the
-        /// client's own defaults, except UseDefaultCredentials, EnableSsl and Credentials, which
-        /// are always assigned.
+        /// client's own defaults, except UseDefaultCredentials and EnableSsl, which are always
+        /// assigned.
         /// </summary>
         public SmtpClient GetSmtpServer()
         {
@@ -803,9 +803,12 @@ namespace QuaviTro.Mail
             {
                 client.Port = _configuration.Port.Value;
             }
-            // Assigned last, so a null here leaves the client with no credentials even when
-            // WithDefaultCredentials was used.
-            client.Credentials = _configuration.Credentials;
+            // Assigned last, so explicit credentials win; without them the client keeps the
+            // default credentials when WithDefaultCredentials was used.
+            if (_configuration.Credentials != null)
+            {
+                client.Credentials = _configuration.Credentials;
+            }
 
             return client;
         }

@@ -23,11 +23,11 @@ namespace QuaviTro.Mail
         public string Address { get; set; }
 
         /// <summary>
-        /// The pattern is unanchored and case-sensitive, so it matches any substring that looks
-        /// like an address, and upper-case letters are not matched.
+        /// The pattern is anchored, so the whole string must be an address. Validate matches it
+        /// without regard to case.
         /// </summary>
         const string EmailRegex =
-            @"[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?";
+            @"^[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?$";
         
         /// <summary>
         /// DisplayNameEncoding defaults to UTF-8, unlike the Encoding.Default fallback used for
@@ -55,7 +55,7 @@ namespace QuaviTro.Mail
         /// </summary>
         public static bool Validate(string email)
         {
-            Regex r = new Regex(EmailRegex);
+            Regex r = new Regex(EmailRegex, RegexOptions.IgnoreCase);
             return r.IsMatch(email);
         }
     }

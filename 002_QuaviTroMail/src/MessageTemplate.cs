@@ -58,11 +58,12 @@ namespace QuaviTro.Mail
             public bool BetweenParenthesis { get; set; }
 
             /// <summary>
-            /// Only the data object is checked. Each failed call appends another message, so
-            /// repeated ToString calls build up duplicate messages.
+            /// Only the data object is checked. The messages of an earlier call are dropped first,
+            /// so repeated ToString calls report each error once.
             /// </summary>
             public bool Validate()
             {
+                ValidationMessages.Clear();
                 if (Data == null)
                 {
                     ValidationMessages.Add("No data has been added to the template");
@@ -197,8 +198,12 @@ namespace QuaviTro.Mail
                     pattern.Append(@"\(.*?\)"); //Find (variable)
                 }
 
-                // If no delimiter style was chosen the pattern is empty. The empty regex matches
-                // at every position, and GetValue then fails on a zero-length match.
+                // If no delimiter style was chosen there are no placeholders, and the text is
+                // returned as it is.
+                if (pattern.Length == 0)
+                {
+                    return _configuration.Text;
+                }
                 Regex regex = new Regex(pattern.ToString());
                 // A null template text makes Matches throw ArgumentNullException.
                 MatchCollection matches = regex.Matches(_configuration.Text);

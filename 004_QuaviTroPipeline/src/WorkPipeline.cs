@@ -50,16 +50,21 @@ namespace QuaviTro.Pipeline
                 StartTime = System.DateTime.Now
             };
 
-            //execute task
-            workItem.Task.Execute();
-            workItem.Task.ExecutionResult.CompletionDate = System.DateTime.Now;
-            workItem.Task.ExecutionResult.Completed = true;
+            try
+            {
+                //execute task
+                workItem.Task.Execute();
+                workItem.Task.ExecutionResult.CompletionDate = System.DateTime.Now;
+                workItem.Task.ExecutionResult.Completed = true;
+            }
+            finally
+            {
+                //dispose token, also when the task throws, so the next task can run
+                workItem.Token.Dispose();
 
-            //dispose token
-            workItem.Token.Dispose();
-
-            //decrement active work item counter
-            Interlocked.Decrement(ref _activeWorkStreams);
+                //decrement active work item counter
+                Interlocked.Decrement(ref _activeWorkStreams);
+            }
         }
     }
 }

@@ -37,18 +37,18 @@ namespace QuaviTro.WebBandit.Entities
         public static Version GetFromString(string value, string delimiter = ".")
         {
             // value must not be null. Splitting keeps empty entries, so an empty segment reaches
-            // short.Parse and throws.
+            // int.Parse and throws.
             var versionArray = value.Split(new[] { delimiter }, System.StringSplitOptions.None);
             
             var result = new Version();
             if (versionArray.Length > 0)
-                result.Major = short.Parse(versionArray[0]);
+                result.Major = int.Parse(versionArray[0]);
             if (versionArray.Length > 1)
-                result.Minor = short.Parse(versionArray[1]);
+                result.Minor = int.Parse(versionArray[1]);
             if (versionArray.Length > 2)
-                result.BuildCounter = short.Parse(versionArray[2]);
+                result.BuildCounter = int.Parse(versionArray[2]);
             if (versionArray.Length > 3)
-                result.Revision = short.Parse(versionArray[3]);
+                result.Revision = int.Parse(versionArray[3]);
 
             return result;
         }
@@ -63,7 +63,7 @@ namespace QuaviTro.WebBandit.Entities
         {
             if (ReferenceEquals(null, obj)) return false;
             if (ReferenceEquals(this, obj)) return true;
-            return Equals((Version)obj);
+            return Equals(obj as Version);
         }
         /// <summary>
         /// Returns a hash code for this instance.
@@ -136,12 +136,12 @@ namespace QuaviTro.WebBandit.Entities
         /// <returns>The result of the operator</returns>
         public static bool operator >(Version left, Version right)
         {
-            var stringLeft = $"{left.Major.ToString(CultureInfo.InvariantCulture).PadLeft(4, '0')}{left.Minor.ToString(CultureInfo.InvariantCulture).PadLeft(4, '0')}{left.BuildCounter.ToString(CultureInfo.InvariantCulture).PadLeft(4, '0')}{left.Revision.ToString(CultureInfo.InvariantCulture).PadLeft(4, '0')}";
-            var stringRight = $"{right.Major.ToString(CultureInfo.InvariantCulture).PadLeft(4, '0')}{right.Minor.ToString(CultureInfo.InvariantCulture).PadLeft(4, '0')}{right.BuildCounter.ToString(CultureInfo.InvariantCulture).PadLeft(4, '0')}{right.Revision.ToString(CultureInfo.InvariantCulture).PadLeft(4, '0')}";
+            var stringLeft = $"{left.Major.ToString(CultureInfo.InvariantCulture).PadLeft(10, '0')}{left.Minor.ToString(CultureInfo.InvariantCulture).PadLeft(10, '0')}{left.BuildCounter.ToString(CultureInfo.InvariantCulture).PadLeft(10, '0')}{left.Revision.ToString(CultureInfo.InvariantCulture).PadLeft(10, '0')}";
+            var stringRight = $"{right.Major.ToString(CultureInfo.InvariantCulture).PadLeft(10, '0')}{right.Minor.ToString(CultureInfo.InvariantCulture).PadLeft(10, '0')}{right.BuildCounter.ToString(CultureInfo.InvariantCulture).PadLeft(10, '0')}{right.Revision.ToString(CultureInfo.InvariantCulture).PadLeft(10, '0')}";
             
-            // The padded strings hold digits only and are built with the invariant culture, so
-            // long.Parse reads them the same way under any current culture.
-            return long.Parse(stringLeft) > long.Parse(stringRight);
+            // Each part is padded to the ten digits an int can have, so both strings have the same
+            // length, and comparing them digit by digit orders the versions part by part.
+            return string.CompareOrdinal(stringLeft, stringRight) > 0;
         }
         /// <summary>
         /// Determines whether the left version is less than the right version.

@@ -45,8 +45,9 @@ namespace QuaviTro.WebBandit.Models
             set
             {
                 _regularExpressions = value;
-                // Replacing the collection raises CollectionChanged with null event args and no
-                // PropertyChanged. Handlers must accept null args.
+                // Replacing the collection raises PropertyChanged, so bindings read the new list,
+                // and CollectionChanged with null event args. Handlers must accept null args.
+                OnPropertyChanged();
                 OnCollectionChanged(null);
             }
         }

@@ -14,6 +14,7 @@ namespace QuaviTro.WebBandit.Tests
             Assert.True(newer > older);
             Assert.True(older < newer);
             Assert.False(older > Version.GetFromString("1.9.0.0"));
+            Assert.True(Version.GetFromString("1.1.0.0") > Version.GetFromString("1.0.40000.0"));
 
             Assert.True(older == Version.GetFromString("1.9"));
             Assert.False(older == new Version { Id = 7, Major = 1, Minor = 9 });

@@ -52,6 +52,14 @@ namespace QuaviTro.WebBandit.Tests
 
             Assert.Throws<InvalidTemplateException>(() => template.ToString());
             Assert.Equal("Anna, Anna and Anna; {Missing}", template.DataFrom(new { Name = "Anna" }).ToString());
+            Assert.Equal("{Name} stays", new MessageTemplate().FromText("{Name} stays").DataFrom(new { Name = "Anna" }).ToString());
+        }
+
+        [Fact]
+        public void MailBox_Validate_TakesAWholeAddressInAnyCase()
+        {
+            Assert.True(MailBox.Validate("Anna.Smith@Example.COM"));
+            Assert.False(MailBox.Validate("write to anna@example.com today"));
         }
     }
 }

@@ -59,5 +59,17 @@ namespace QuaviTro.WebBandit.Tests
             release.Set();
             Assert.True(done.Wait(5000));
         }
+
+        [Fact]
+        public void OneToken_AnActionThatThrows_HandsTheTokenBackForTheNext()
+        {
+            var scheduler = new PipelineScheduler(1);
+            var ran = new ManualResetEvent(false);
+
+            scheduler.Push(() => { throw new InvalidOperationException("task failed"); });
+            scheduler.Push(() => ran.Set());
+
+            Assert.True(ran.WaitOne(5000));
+        }
     }
 }

@@ -46,9 +46,9 @@ namespace QuaviTro.WebBandit.Domain.Context.Logging
         {
             Logger = new ObservableRangeCollection<EventEntry>();
             // Lets WPF bind to Logger while other threads add to it. Those threads must hold a
-            // lock, but Add and Clear take a different lock key from the one registered here.
+            // lock, and this registers the class-level lock that Add and Clear take.
             BindingOperations.EnableCollectionSynchronization(Logger,
-                SynchronizationLock.GetLock(Naming.GetMethodKey(Logger.GetType().FullName)));
+                SynchronizationLock.GetLock(Naming.GetClassKey<EventLogManager>(string.Empty)));
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Threading;
 using Abot.Core;
 using Abot.Poco;
 using QuaviTro.WebBandit.Models.Models;
@@ -35,8 +36,9 @@ namespace QuaviTro.WebBandit.Domain.Context.Miner
             get
             {
                 // Counted on every request, even when no proxy is in use, so the rotation phase
-                // depends on all prior requests.
-                _proxyUsageCounter++;
+                // depends on all prior requests. Crawl threads count atomically, so each count is
+                // seen by exactly one request.
+                var proxyUsageCounter = Interlocked.Increment(ref _proxyUsageCounter);
 
                 if (_proxySettings != null && _proxySettings.UseProxyServer)
                 {
@@ -49,7 +51,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Miner
                         // Advances once per PageCycleInterval requests and wraps to 0 after the
                         // last server; with 3 servers and interval 5, requests 5, 10 and 15 move
                         // to servers 1, 2 and 0.
-                        if (_proxyUsageCounter % _proxySettings.PageCycleInterval == 0)
+                        if (proxyUsageCounter % _proxySettings.PageCycleInterval == 0)
                         {
                             _currentProxyIndex = _proxySettings.ProxyServers.Count > (_currentProxyIndex + 1) ? _currentProxyIndex + 1 : 0;
                         }

@@ -237,10 +237,9 @@ namespace QuaviTro.WebBandit.Domain.Context.Miner
                         }
 
                         // This depth check sits inside the loop, so it runs only when at least one
-                        // exclusion exists. It compares the total crawled count, not link depth:
-                        // with a limit of 5, the page decided after 6 have been crawled is
-                        // refused.
-                        if (!settings.TraverseEntireWebsite && crawlContext.CrawledCount > settings.TraverseWebsiteToDepth)
+                        // exclusion exists. It compares the page's link depth: with a limit of 5,
+                        // a page 6 links away from its start page is refused.
+                        if (!settings.TraverseEntireWebsite && pageToCrawl.CrawlDepth > settings.TraverseWebsiteToDepth)
                         {
                             return new CrawlDecision
                             {
@@ -263,9 +262,9 @@ namespace QuaviTro.WebBandit.Domain.Context.Miner
             {
                 CrawlerSettingsModel settings = _project.CrawlerSettings;
 
-                // Same count-based limit applied again before content is downloaded, whether or
-                // not any exclusions exist.
-                if (!settings.TraverseEntireWebsite && crawlContext.CrawledCount > settings.TraverseWebsiteToDepth)
+                // Same depth limit applied again before content is downloaded, whether or not any
+                // exclusions exist.
+                if (!settings.TraverseEntireWebsite && crawledPage.CrawlDepth > settings.TraverseWebsiteToDepth)
                 {
                     return new CrawlDecision
                     {
@@ -470,9 +469,9 @@ namespace QuaviTro.WebBandit.Domain.Context.Miner
                     Depth = pageCrawlCompletedArgs.CrawledPage.CrawlDepth,
                     Size = pageCrawlCompletedArgs.CrawledPage.Content.Bytes != null ? pageCrawlCompletedArgs.CrawledPage.Content.Bytes.LongLength : -1
                 });
+                // Incremented inside the lock, so concurrent completions count every page.
+                Locator<InfobarModel>.Value.UrlsProcessed++;
             }
-            // Incremented outside the lock, so concurrent completions can lose counts.
-            Locator<InfobarModel>.Value.UrlsProcessed++;
         }
     }
 }

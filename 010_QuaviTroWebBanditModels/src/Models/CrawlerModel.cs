@@ -127,7 +127,7 @@ namespace QuaviTro.WebBandit.Models.Models
                 }
                 else
                 {
-                    CrawledPages = new ObservableRangeCollection<CrawledResultPage>();
+                    CrawledPages = new ObservableRangeCollection<CrawledResultPage>(replacement.CrawledPages);
                     BindingOperations.EnableCollectionSynchronization(CrawledPages, SynchronizationLock.GetLock(Naming.GetMethodKey(CrawledPages.GetType().FullName)));
                 }
                 if (CrawledResults != null)
@@ -137,7 +137,7 @@ namespace QuaviTro.WebBandit.Models.Models
                 }
                 else
                 {
-                    CrawledResults = new ObservableRangeCollection<CrawlingDetailResult>();
+                    CrawledResults = new ObservableRangeCollection<CrawlingDetailResult>(replacement.CrawledResults);
                     BindingOperations.EnableCollectionSynchronization(CrawledResults, SynchronizationLock.GetLock(Naming.GetMethodKey(CrawledResults.GetType().FullName)));
                 }
                 if (DisallowedPages != null)
@@ -147,7 +147,7 @@ namespace QuaviTro.WebBandit.Models.Models
                 }
                 else
                 {
-                    DisallowedPages = new ObservableRangeCollection<DisallowedReason>();
+                    DisallowedPages = new ObservableRangeCollection<DisallowedReason>(replacement.DisallowedPages);
                     BindingOperations.EnableCollectionSynchronization(DisallowedPages, SynchronizationLock.GetLock(Naming.GetMethodKey(DisallowedPages.GetType().FullName)));
                 }
             }

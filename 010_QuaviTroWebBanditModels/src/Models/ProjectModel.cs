@@ -147,6 +147,7 @@ namespace QuaviTro.WebBandit.Models.Models
             MinerData.Clear();
             OutputSettings.Clear();
             EmailServerSettings.Clear();
+            ProxyModel.Clear();
         }
 
         public void Update(ProjectModel replacement)
@@ -159,6 +160,7 @@ namespace QuaviTro.WebBandit.Models.Models
                 UiSettings.Update(replacement.UiSettings);
                 OutputSettings.Update(replacement.OutputSettings);
                 EmailServerSettings.Update(replacement.EmailServerSettings);
+                ProxyModel.Update(replacement.ProxyModel);
                 // The list constructor copies the items, so later changes to the replacement's
                 // list do not reach this one. A null MinerData on the replacement throws
                 // ArgumentNullException.

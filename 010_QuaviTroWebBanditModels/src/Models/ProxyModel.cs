@@ -102,8 +102,9 @@ namespace QuaviTro.WebBandit.Models.Models
 
                 if (replacement.ProxyServers != null)
                 {
-                    // Existing servers are not removed first, so repeated Updates from the same
-                    // source add the same entries again. ProxyServers must be non-null here.
+                    // Existing servers are removed first, so the list ends up as the replacement's.
+                    // ProxyServers must be non-null here.
+                    ProxyServers.Clear();
                     ProxyServers.AddRange(replacement.ProxyServers);
                 }
             }

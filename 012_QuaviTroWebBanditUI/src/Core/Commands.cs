@@ -451,8 +451,8 @@ namespace QuaviTro.WebBandit.UI.Core
             }
 
             var filename = Path.GetFileName(path);
-            // Everything after the first dot is dropped. For example, "my.project.wmr" gives "my".
-            filename = filename.Split('.')[0];
+            // Only the extension is dropped. For example, "my.project.wmr" gives "my.project".
+            filename = Path.GetFileNameWithoutExtension(filename);
             return filename;
         }
 
@@ -745,8 +745,9 @@ namespace QuaviTro.WebBandit.UI.Core
                 };
                 mainModel.Activity.MiningRunTimes.Add(miningRunTime);
                 
-                // Setup Miners
-                if (mainModel.Activity.IsRunning != MiningState.Paused)
+                // Setup Miners, on a fresh run only: a resumed run (exclusions built) keeps the
+                // miners' state
+                if (exclusions == null)
                 {
                     foreach (var miner in mainModel.Miners)
                     {

@@ -96,7 +96,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
                 }
                 else
                 {
-                    MiningRunTimes = new ObservableRangeCollection<MiningRunTime>();
+                    MiningRunTimes = new ObservableRangeCollection<MiningRunTime>(replacement.MiningRunTimes);
                     BindingOperations.EnableCollectionSynchronization(MiningRunTimes,
                     SynchronizationLock.GetLock(Naming.GetMethodKey(MiningRunTimes.GetType().FullName)));
                 }

@@ -143,9 +143,15 @@ namespace QuaviTro.WebBandit.UI.ViewModels
 
                         // The await resumes on the UI context, so closing the dialog and launching
                         // the browser happen only after every line has been processed or
-                        // cancelled.
-                        await _createGalleryTask;
-                        dialog.Close();
+                        // cancelled. The dialog is closed also when the task fails.
+                        try
+                        {
+                            await _createGalleryTask;
+                        }
+                        finally
+                        {
+                            dialog.Close();
+                        }
 
                         LaunchTheme(selectedTheme);
                     }

@@ -130,10 +130,15 @@ namespace QuaviTro.WebBandit.UI.ViewModels
                     waitWindow.Show();
 
                     // The code after the await runs back on the UI thread, which lets it close the
-                    // wait window and start the browser.
-                    await _createGalleryTask;
-
-                    waitWindow.Close();
+                    // wait window, also when the task fails, and start the browser.
+                    try
+                    {
+                        await _createGalleryTask;
+                    }
+                    finally
+                    {
+                        waitWindow.Close();
+                    }
                     LaunchTheme(selectedTheme);
                 }
                 catch (Exception x)

@@ -271,7 +271,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
             {
                 var sourceItem = new StringValue(l);
 
-                if (!MiningSources.UrlsToInclude.Contains(sourceItem))
+                if (!MiningSources.UrlsToExclude.Contains(sourceItem))
                 {
                     MiningSources.UrlsToExclude.Add(sourceItem);
                 }
@@ -286,7 +286,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
             {
                 var sourceItem = new StringValue(l);
 
-                if (!MiningSources.UrlsToInclude.Contains(sourceItem))
+                if (!MiningSources.UrlsToExclude.Contains(sourceItem))
                 {
                     MiningSources.UrlsToExclude.Add(sourceItem);
                 }
