@@ -12,4 +12,4 @@ SELECT 'CREATE ROLE webminer LOGIN PASSWORD ''webminer''' WHERE NOT EXISTS (SELE
 SELECT 'CREATE DATABASE webminer OWNER webminer' WHERE NOT EXISTS (SELECT FROM pg_database WHERE datname = 'webminer')\gexec
 SQL
 PGPASSWORD=webminer psql -X -q -v ON_ERROR_STOP=1 -h localhost -U webminer -d webminer \
-    -f 011_QuaviTroWebBanditRepository/sql/schema.sql </dev/null
+    -f QuaviTro.WebBandit.Repository/sql/schema.sql </dev/null
