@@ -27,9 +27,7 @@ namespace QuaviTro.Pipeline
 
         private void GenerateToken()
         {
-            var token = new Token(ReplaceToken);
-
-            Token = token;
+            Token = new Token(ReplaceToken);
         }
 
         public Token Token
