@@ -15,7 +15,7 @@ namespace QuaviTro.WebBandit.Repository
             _connectionString = connectionString;
         }
 
-        public Enquiry ReqisterEnquiry(Enquiry enquiry)
+        public Enquiry RegisterEnquiry(Enquiry enquiry)
         {
             var parameters = new DynamicParameters();
             parameters.Add("Name", enquiry.Name, DbType.String);

@@ -36,7 +36,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Communication
                 Email = email,
                 Active = active
             };
-            var newEnquiry = _repository.ReqisterEnquiry(enquiry);
+            var newEnquiry = _repository.RegisterEnquiry(enquiry);
             return newEnquiry;
         }
 

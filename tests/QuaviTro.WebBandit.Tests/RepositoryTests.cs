@@ -89,7 +89,7 @@ namespace QuaviTro.WebBandit.Tests
                 Assert.Equal("10.0.0.1", connection.ExecuteScalar<string>("SELECT IpV4Address FROM PingEntry WHERE LicenseKey = @licenseKey", new { licenseKey }));
             }
 
-            var enquiry = new CommunicationsRepository(ConnectionString).ReqisterEnquiry(new Enquiry { Name = "Ann", Email = "ann@example.com", Active = true });
+            var enquiry = new CommunicationsRepository(ConnectionString).RegisterEnquiry(new Enquiry { Name = "Ann", Email = "ann@example.com", Active = true });
             Assert.True(enquiry.Id > 0);
             Assert.Equal("ann@example.com", enquiry.Email);
         }
