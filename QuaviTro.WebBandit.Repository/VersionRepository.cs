@@ -89,7 +89,7 @@ namespace QuaviTro.WebBandit.Repository
                 // and the rest to its Version.
                 releaseNotes = connection.Query<ReleaseNotes, Version, ReleaseNotes>(
                     "usp_GetReleaseNotes",
-                    (k, v) => { k.Version = v; return k; },
+                    (r, v) => { r.Version = v; return r; },
                     parameters,
                     null,
                     true,
