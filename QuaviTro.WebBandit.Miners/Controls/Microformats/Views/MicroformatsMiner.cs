@@ -61,11 +61,11 @@ namespace QuaviTro.WebBandit.Miners.Controls.Microformats.Views
             //根据数据图谱相关的项，每个都放到一个数组里
             var describers = GetDescribers().ToArray();
 
-            var convertors = GetConverters().ToArray();
+            var converters = GetConverters().ToArray();
 
             // An empty set of describers or converters skips parsing altogether, and the result is
             // an empty list.
-            if (describers.Any() && convertors.Any())
+            if (describers.Any() && converters.Any())
             {
                 foreach (var describer in describers)
                 {
@@ -78,7 +78,7 @@ namespace QuaviTro.WebBandit.Miners.Controls.Microformats.Views
                     // empty one.
                     if (parser.Data.Nodes.Count > 0)
                     {
-                        foreach (var convertor in convertors)
+                        foreach (var converter in converters)
                         {
                             // The XML converter writes through the writer, which wraps the same
                             // buffer. The other converters return a string that is appended to the
@@ -86,21 +86,21 @@ namespace QuaviTro.WebBandit.Miners.Controls.Microformats.Views
                             var buffer = new StringBuilder();
                             var writer = new StringWriter(buffer);
 
-                            if (convertor is UfDataToJson)
+                            if (converter is UfDataToJson)
                             {
-                                buffer.Append((convertor as UfDataToJson).Convert(parser.Data, describer));
+                                buffer.Append((converter as UfDataToJson).Convert(parser.Data, describer));
                             }
-                            else if (convertor is UfDataToXml)
+                            else if (converter is UfDataToXml)
                             {
-                                (convertor as UfDataToXml).Convert(parser.Data, writer);
+                                (converter as UfDataToXml).Convert(parser.Data, writer);
                             }
-                            else if (convertor is UfDataToMachineHtml)
+                            else if (converter is UfDataToMachineHtml)
                             {
-                                buffer.Append((convertor as UfDataToMachineHtml).Convert(parser.Data, describer));
+                                buffer.Append((converter as UfDataToMachineHtml).Convert(parser.Data, describer));
                             }
-                            else if (convertor is UfDataToString)
+                            else if (converter is UfDataToString)
                             {
-                                buffer.Append((convertor as UfDataToString).Convert(parser.Data));
+                                buffer.Append((converter as UfDataToString).Convert(parser.Data));
                             }
 
                             // Yes, it is a pipeline component, but we need to isolate it
