@@ -49,13 +49,13 @@ namespace QuaviTro.WebBandit.Models.Models
             }
         }
 
-        private Visibility _isUrlsDisallowedVisble;
+        private Visibility _isUrlsDisallowedVisible;
         public Visibility IsUrlsDisallowedVisible
         {
-            get { return _isUrlsDisallowedVisble; }
+            get { return _isUrlsDisallowedVisible; }
             set
             {
-                _isUrlsDisallowedVisble = value;
+                _isUrlsDisallowedVisible = value;
                 OnPropertyChanged();
             }
         }
