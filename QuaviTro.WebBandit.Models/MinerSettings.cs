@@ -204,7 +204,7 @@ namespace QuaviTro.WebBandit.Models
         {
             // The initializer runs after the constructor's Clear and goes through the setters, so
             // IconImageLocalPath is derived here too.
-            var bucket = new MinerSettings
+            return new MinerSettings
             {
                 Id = id,
                 DisplayName = displayName,
@@ -213,8 +213,6 @@ namespace QuaviTro.WebBandit.Models
                 Order = order,
                 IconImagePath = iconImagePath
             };
-
-            return bucket;
         }
 
         /// <summary>Occurs when a property value changes.</summary>
