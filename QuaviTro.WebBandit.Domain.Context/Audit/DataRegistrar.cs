@@ -49,7 +49,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Audit
                 if (!string.IsNullOrWhiteSpace(path))
                 {
                     var filePath = string.Format("{0}\\webminer.log", path);
-                    _storageManager.SaveContent(filePath, FormaLogtMessage(message));
+                    _storageManager.SaveContent(filePath, FormatLogMessage(message));
                 }
             }
             catch (Exception)
@@ -60,7 +60,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Audit
             }
         }
 
-        private string FormaLogtMessage(string message)
+        private string FormatLogMessage(string message)
         {
             // Each line is prefixed with the local time in the current culture's format.
             return string.Format("{0}: {1}{2}", DateTime.Now, message, Environment.NewLine);
