@@ -18,7 +18,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Activity
         /// Returns true only when the server replies 200 OK. Any exception, including a non-success
         /// status thrown by GetResponse, is logged and yields false.
         /// </summary>
-        public bool RegisterPingProxy(string licenseKey, string ipV4Addres, string apiUrl)
+        public bool RegisterPingProxy(string licenseKey, string ipV4Address, string apiUrl)
         {
             var message = new PingMessage();
             try
@@ -29,7 +29,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Activity
                     licenseKey));
 
                 data.Append("&");
-                data.Append(string.Format("ipv4address={0}", ipV4Addres));
+                data.Append(string.Format("ipv4address={0}", ipV4Address));
 
                 // ASCII encoding turns non-ASCII characters into '?'. ContentLength below must
                 // equal this byte count, not the string length.
