@@ -36,8 +36,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Communication
                 Email = email,
                 Active = active
             };
-            var newEnquiry = _repository.RegisterEnquiry(enquiry);
-            return newEnquiry;
+            return _repository.RegisterEnquiry(enquiry);
         }
 
         #endregion

@@ -30,7 +30,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Miner
             // Zero for CrawlTimeoutSeconds and MaxPagesToCrawlPerDomain leaves those limits unset
             // in Abot; crawling stays on the start domain, robots.txt is ignored and each domain
             // gets at least one second between requests.
-            var config = new CrawlConfiguration
+            return new CrawlConfiguration
             {
                 CrawlTimeoutSeconds = 0,
                 DownloadableContentTypes = "text/html, text/plain, text/xml, application/json",
@@ -44,7 +44,6 @@ namespace QuaviTro.WebBandit.Domain.Context.Miner
                 MinCrawlDelayPerDomainMilliSeconds = 1000,
                 UserAgentString = "Web Bandit - Bot"
             };
-            return config;
         }
 
     }

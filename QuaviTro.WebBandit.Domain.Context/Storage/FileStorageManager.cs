@@ -22,8 +22,7 @@ namespace QuaviTro.WebBandit.Domain.Context.Storage
                 {
                     using (var sr = new StreamReader(filename))
                     {
-                        string content = sr.ReadToEnd();
-                        return content;
+                        return sr.ReadToEnd();
                     }
                 }
             }
