@@ -182,7 +182,7 @@ namespace QuaviTro.WebBandit.UI.Core
 
         public static ICommand ClearResults
         {
-            get { return _clearResults ?? (_clearResults = new GenericCommand(ClearResultsAction, SearchOuputCanExecute)); }
+            get { return _clearResults ?? (_clearResults = new GenericCommand(ClearResultsAction, SearchOutputCanExecute)); }
         }
 
         public static ICommand DisableResults
@@ -304,7 +304,7 @@ namespace QuaviTro.WebBandit.UI.Core
                 }
 
                 // Prepare the Graphical User Interface
-                mainModel.SetupIntialUiState();
+                mainModel.SetupInitialUiState();
 
                 // Reset Statistics
                 var statisticsModel = Locator<StatisticsViewModel>.Value;
@@ -887,7 +887,7 @@ namespace QuaviTro.WebBandit.UI.Core
         private static void ClearResultsAction(object parameter)
         {
             var mainModel = Locator<MainViewModel>.Value;
-            // While this flag is set, SearchOuputCanExecute disables the Clear command.
+            // While this flag is set, SearchOutputCanExecute disables the Clear command.
             _clearingResults = true;
             mainModel.CrawlingDetails.CrawledPages.Clear();
             mainModel.EventLog.Clear();
@@ -959,7 +959,7 @@ namespace QuaviTro.WebBandit.UI.Core
             }.ShowDialog();
         }
 
-        private static void UpdateSoftwareAction(object paramter)
+        private static void UpdateSoftwareAction(object parameter)
         {
             Commands.BrowserNavigateCommandAction(Data.DownloadWebsiteUrl);
         }
@@ -1186,7 +1186,7 @@ namespace QuaviTro.WebBandit.UI.Core
         /// Clearing is disabled during a clear and while running, because the crawl is still adding
         /// pages.
         /// </summary>
-        private static bool SearchOuputCanExecute()
+        private static bool SearchOutputCanExecute()
         {
             var mainModel = Locator<MainViewModel>.Value;
             return !_clearingResults && !(mainModel.Activity.IsRunning == MiningState.Running);

@@ -211,7 +211,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
         public MainViewModel()
         {
             // Default pane and tab flags are set before the located services are assigned.
-            SetupIntialUiState();
+            SetupInitialUiState();
 
             EventLog = Locator<EventLogManager>.Value;
             CrawlingDetails = Locator<CrawlerModel>.Value;
@@ -267,7 +267,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
         /// Only the statistics pane starts visible. ShowEvents also sets IsEventsTabEnabled, and
         /// ShowCrawledPages is left false, so both tabs start enabled.
         /// </summary>
-        public void SetupIntialUiState()
+        public void SetupInitialUiState()
         {
             IsStatisticsContentVisible = true;
             IsSourcesContentVisible = false;
