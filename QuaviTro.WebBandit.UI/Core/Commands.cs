@@ -754,8 +754,8 @@ namespace QuaviTro.WebBandit.UI.Core
                         try
                         {
                             // Setups up the Miner
-                            var settings = Locator<ProjectModel>.Value;
-                            miner.SetupMiner(settings.EmailServerSettings, settings.OutputSettings);
+                            var project = Locator<ProjectModel>.Value;
+                            miner.SetupMiner(project.EmailServerSettings, project.OutputSettings);
                             miner.OnDigStart();
                         }
                         catch (Exception exception)
@@ -996,8 +996,8 @@ namespace QuaviTro.WebBandit.UI.Core
             {
                 // Unboxing throws for anything but a Guid. The exception is only logged and no
                 // window opens.
-                var artifactId = (Guid)obj;
-                new ShowArtifactsWindow(artifactId)
+                var minerId = (Guid)obj;
+                new ShowArtifactsWindow(minerId)
                 {
                     Owner = Application.Current.MainWindow
                 }.ShowDialog();
@@ -1235,14 +1235,14 @@ namespace QuaviTro.WebBandit.UI.Core
         {
             // State is read from the ApplicationActivityViewModel locator rather than from
             // MainViewModel.Activity.
-            var mainModel = Locator<ApplicationActivityViewModel>.Value;
-            return !(mainModel.IsRunning == MiningState.Running);
+            var activity = Locator<ApplicationActivityViewModel>.Value;
+            return !(activity.IsRunning == MiningState.Running);
         }
 
         private static bool BuildDocumentGalleryCanExecute()
         {
-            var mainModel = Locator<ApplicationActivityViewModel>.Value;
-            return !(mainModel.IsRunning == MiningState.Running);
+            var activity = Locator<ApplicationActivityViewModel>.Value;
+            return !(activity.IsRunning == MiningState.Running);
         }
 
         private static bool SupportForumActionCanExecute()

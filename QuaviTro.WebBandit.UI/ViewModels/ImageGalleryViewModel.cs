@@ -171,9 +171,9 @@ namespace QuaviTro.WebBandit.UI.ViewModels
             // unchanged.
             if (selectedTheme.Gallery != ImageGallery.ThemeOne) return;
             long count = 0;
-            var imageFile = string.Format(@"{0}\index.html", FolderPath);
+            var indexFile = string.Format(@"{0}\index.html", FolderPath);
             StringBuilder stringBuilder;
-            using (var templateReader = new StreamReader(imageFile))
+            using (var templateReader = new StreamReader(indexFile))
             {
                 stringBuilder = new StringBuilder(templateReader.ReadToEnd());
             }
@@ -203,14 +203,14 @@ namespace QuaviTro.WebBandit.UI.ViewModels
             // Removes the last marker so it does not show in the page. With no lines at all, this
             // leaves an empty image list.
             stringBuilder.Replace("{IMAGES-HERE}", string.Empty);
-            using (var writer = new StreamWriter(imageFile, false)) { writer.Write(stringBuilder); }
+            using (var writer = new StreamWriter(indexFile, false)) { writer.Write(stringBuilder); }
         }
 
         private void LaunchTheme(Theme selectedTheme)
         {
             if (selectedTheme.Gallery != ImageGallery.ThemeOne) return;
-            var imageFile = string.Format(@"file:///{0}/index.html", FolderPath.Replace("\\", "/"));
-            BrowserNavigate(imageFile);
+            var navigateUrl = string.Format(@"file:///{0}/index.html", FolderPath.Replace("\\", "/"));
+            BrowserNavigate(navigateUrl);
         }
 
         private void BrowserNavigate(string navigateUrl)

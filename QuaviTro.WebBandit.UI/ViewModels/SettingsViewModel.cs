@@ -21,7 +21,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
         private ProjectModel _project;
         private Visibility _isSearchToFixedDepthVisible;
         private ICommand _getPathCommand;
-        private ICommand _addProxyServer;
+        private ICommand _addProxyServerCommand;
         private bool _isTrialVersion;
 
         public Visibility IsSearchToFixedDepthVisible
@@ -52,7 +52,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
 
         public ICommand AddProxyServerCommand
         {
-            get { return _addProxyServer ?? (_addProxyServer = new GenericCommand(AddProxyServerCommandAction, true)); }
+            get { return _addProxyServerCommand ?? (_addProxyServerCommand = new GenericCommand(AddProxyServerCommandAction, true)); }
         }
 
         public bool IsTrialVersion

@@ -26,7 +26,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
         private SourcesModel _miningSources;
         #region Commands
 
-        private ICommand _addFeedCommand;
+        private ICommand _addUrlExclusionSourceCommand;
         private ICommand _addUrlSourceCommand;
         private ICommand _loadIncludeUrlSourceFromTextFileCommand;
         private ICommand _loadIncludeUrlSourceFromCsvFileCommand;
@@ -94,7 +94,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
         {
             // Each command is created on first read and cached, so every binding gets the same
             // instance.
-            get { return _addFeedCommand ?? (_addFeedCommand = new GenericCommand(AddUrlToExclude, true)); }
+            get { return _addUrlExclusionSourceCommand ?? (_addUrlExclusionSourceCommand = new GenericCommand(AddUrlToExclude, true)); }
         } 
 
         public ICommand LoadExcludeUrlSourceFromTextFileCommand
@@ -212,9 +212,9 @@ namespace QuaviTro.WebBandit.UI.ViewModels
                 // failure stays in the list. Each address is checked against the list as it grows,
                 // so repeats within the file are skipped too.
                 var list = Commands.LoadUrlsFromTextFile();
-                foreach (var l in list)
+                foreach (var url in list)
                 {
-                    var sourceItem = new StringValue(l);
+                    var sourceItem = new StringValue(url);
 
                     if (!MiningSources.UrlsToInclude.Contains(sourceItem))
                     {
@@ -239,9 +239,9 @@ namespace QuaviTro.WebBandit.UI.ViewModels
                 // Same partial-load behaviour as the text import: a failure keeps whatever was
                 // added before it.
                 var list = Commands.LoadUrlsFromCsvFile();
-                foreach (var l in list)
+                foreach (var url in list)
                 {
-                    var sourceItem = new StringValue(l);
+                    var sourceItem = new StringValue(url);
 
                     if (!MiningSources.UrlsToInclude.Contains(sourceItem))
                     {
@@ -267,9 +267,9 @@ namespace QuaviTro.WebBandit.UI.ViewModels
         {
             var list = Commands.LoadUrlsFromTextFile();
 
-            foreach (string l in list)
+            foreach (string url in list)
             {
-                var sourceItem = new StringValue(l);
+                var sourceItem = new StringValue(url);
 
                 if (!MiningSources.UrlsToExclude.Contains(sourceItem))
                 {
@@ -282,9 +282,9 @@ namespace QuaviTro.WebBandit.UI.ViewModels
         {
             var list = Commands.LoadUrlsFromCsvFile();
 
-            foreach (string l in list)
+            foreach (string url in list)
             {
-                var sourceItem = new StringValue(l);
+                var sourceItem = new StringValue(url);
 
                 if (!MiningSources.UrlsToExclude.Contains(sourceItem))
                 {

@@ -225,8 +225,8 @@ namespace QuaviTro.WebBandit.UI.ViewModels
                     if (artifacts != null)
                     {
                         // Materialises the batch so it is enumerated once, on the UI thread.
-                        IArtifact[] strings = artifacts.ToArray();
-                        UpdateIndicators(miner, strings);
+                        IArtifact[] batch = artifacts.ToArray();
+                        UpdateIndicators(miner, batch);
                     }
                 };
                 Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.DataBind, updateUI);

@@ -35,8 +35,8 @@ namespace QuaviTro.WebBandit.UI.Views
 
             // The start-up flag lives on the shared view model, not on the window. A second
             // MainWindow instance would therefore skip activation once it has succeeded.
-            var vm1 = vm.ApplicationViewModel;
-            if (vm1.HasStarted)
+            var mainViewModel = vm.ApplicationViewModel;
+            if (mainViewModel.HasStarted)
                 return;
             
             //license enforcement
@@ -47,7 +47,7 @@ namespace QuaviTro.WebBandit.UI.Views
                 SoftwareActivation.ActivateSoftware(() => Commands.ExitCommandAction(null), false);
                 // This is set only after activation returns without throwing, so a failed check
                 // leaves it false and activation runs again on the next render.
-                vm1.HasStarted = true;
+                mainViewModel.HasStarted = true;
             }
             catch (Exception ex)
             {
