@@ -63,7 +63,7 @@ namespace QuaviTro.WebBandit.UI.Core
         private static ICommand _disableResults;
         private static ICommand _exportArtifacts;
         private static ICommand _buyActivationKey;
-        private static ICommand _buildImageServer;
+        private static ICommand _buildImageGallery;
         private static ICommand _buildDocumentGallery;
         private static ICommand _checkForUpdates;
         private static ICommand _updateSoftware;
@@ -200,9 +200,9 @@ namespace QuaviTro.WebBandit.UI.Core
             get { return _exportArtifacts ?? (_exportArtifacts = new GenericCommand(ExportArtifactsAction, ExportArtifactsCanExecute)); }
         } 
         
-        public static ICommand BuildImageServer
+        public static ICommand BuildImageGallery
         {
-            get { return _buildImageServer ?? (_buildImageServer = new GenericCommand(BuildImageServerAction, BuildImageServerCanExecute)); }
+            get { return _buildImageGallery ?? (_buildImageGallery = new GenericCommand(BuildImageGalleryAction, BuildImageGalleryCanExecute)); }
         } 
 
         public static ICommand BuildDocumentGallery
@@ -964,7 +964,7 @@ namespace QuaviTro.WebBandit.UI.Core
             Commands.BrowserNavigateCommandAction(Data.DownloadWebsiteUrl);
         }
 
-        private static void BuildImageServerAction(object parameter)
+        private static void BuildImageGalleryAction(object parameter)
         {
             new ImageGalleryWindow
             {
@@ -1231,7 +1231,7 @@ namespace QuaviTro.WebBandit.UI.Core
             return true;
         }
 
-        private static bool BuildImageServerCanExecute()
+        private static bool BuildImageGalleryCanExecute()
         {
             // State is read from the ApplicationActivityViewModel locator rather than from
             // MainViewModel.Activity.
