@@ -623,8 +623,8 @@ namespace QuaviTro.WebBandit.UI.Core
             var dlg = new OpenFileDialog
             {
                 FileName = string.Empty,
-                DefaultExt = string.Format(".{0}", "wmr"),
-                Filter = "Web Miner Document|*.wmr"
+                DefaultExt = string.Format(".{0}", FileViewModel.WebMinerFileExtension),
+                Filter = FileViewModel.Filter
             };
             var result = dlg.ShowDialog();
             if (result == true)
@@ -649,8 +649,8 @@ namespace QuaviTro.WebBandit.UI.Core
                 var dlg = new SaveFileDialog
                 {
                     FileName = filename,
-                    DefaultExt = string.Format(".{0}", "wmr"),
-                    Filter = "Web Miner Document|*.wmr"
+                    DefaultExt = string.Format(".{0}", FileViewModel.WebMinerFileExtension),
+                    Filter = FileViewModel.Filter
                 };
                 var result = dlg.ShowDialog();
                 if (result == true)
@@ -922,8 +922,8 @@ namespace QuaviTro.WebBandit.UI.Core
                 var dlg = new SaveFileDialog
                 {
                     FileName = filename,
-                    DefaultExt = string.Format(".{0}", "csv"),
-                    Filter = "Comma Separated Values|*.csv"
+                    DefaultExt = string.Format(".{0}", FileViewModel.CsvFileExtension),
+                    Filter = FileViewModel.CsvFilter
                 };
                 var result = dlg.ShowDialog();
                 if (result == true)
@@ -1027,8 +1027,8 @@ namespace QuaviTro.WebBandit.UI.Core
             var dlg = new OpenFileDialog
             {
                 FileName = string.Empty,
-                DefaultExt = string.Format(".{0}", "txt"),
-                Filter = "Text Files|*.txt"
+                DefaultExt = string.Format(".{0}", FileViewModel.TextFileExtension),
+                Filter = FileViewModel.TextFilter
             };
             var result = dlg.ShowDialog();
             if (result == true)
@@ -1051,8 +1051,8 @@ namespace QuaviTro.WebBandit.UI.Core
             var dlg = new OpenFileDialog
             {
                 FileName = string.Empty,
-                DefaultExt = string.Format(".{0}", "csv"),
-                Filter = "Comma Separated Values|*.csv"
+                DefaultExt = string.Format(".{0}", FileViewModel.CsvFileExtension),
+                Filter = FileViewModel.CsvFilter
             };
             var result = dlg.ShowDialog();
             if (result == true)
