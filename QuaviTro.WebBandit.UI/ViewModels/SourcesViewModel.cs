@@ -325,9 +325,7 @@ namespace QuaviTro.WebBandit.UI.ViewModels
         {
             get
             {
-                string result = String.Empty;
-                
-                return result;
+                return String.Empty;
             }
         }
 

@@ -31,11 +31,9 @@ namespace QuaviTro.WebBandit.UI.Views
         /// <param name="e"></param>
         private void MainWindow_OnContentRendered(object sender, EventArgs e)
         {
-            var vm = new ViewModelLocator();
-
             // The start-up flag lives on the shared view model, not on the window. A second
             // MainWindow instance would therefore skip activation once it has succeeded.
-            var mainViewModel = vm.ApplicationViewModel;
+            var mainViewModel = new ViewModelLocator().ApplicationViewModel;
             if (mainViewModel.HasStarted)
                 return;
             
